@@ -44,10 +44,9 @@ namespace LanvoLix.AdvancedUtils
         }
 
         /// <summary>
-        /// Compared case-insensitively here, but the name builders below compare exactly, so
-        /// "Default" counts as default here yet still gets " Default" appended to the names.
+        /// Compared exactly, as the name builders below compare, so "Default" is a tenant of its own.
         /// </summary>
-        public bool IsMultitenantInstallation { get { return MyTenantName.ToLower() != _DefaultTenantName; } }
+        public bool IsMultitenantInstallation { get { return MyTenantName != _DefaultTenantName; } }
 
         public string MyTenantName { get; private set; }
 
@@ -100,9 +99,7 @@ namespace LanvoLix.AdvancedUtils
         {
             get
             {
-                // Unlike the site and service names, the space is always written, so the default
-                // tenant yields "Portal " with a trailing space.
-                return string.Format("{0} {1}", ApplicationName, MyTenantName == _DefaultTenantName ? "" : MyTenantName);
+                return string.Format("{0}{1}", ApplicationName, MyTenantName == _DefaultTenantName ? "" : " " + MyTenantName);
             }
         }
 

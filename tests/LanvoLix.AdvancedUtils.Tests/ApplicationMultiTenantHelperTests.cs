@@ -24,6 +24,12 @@ namespace LanvoLix.AdvancedUtils.Tests
             Assert.Equal("Portal", blank.IISSiteName);
             Assert.Equal("Portal AppPool", blank.IISApplicationPoolName);
             Assert.Equal("Portal", blank.WindowsServiceName);
+            Assert.Equal("Portal", blank.DatabaseName);
+
+            var capitalised = new ApplicationMultiTenantHelper("Default", "Portal");
+            Assert.True(capitalised.IsMultitenantInstallation);
+            Assert.Equal("Portal Default", capitalised.IISSiteName);
+            Assert.Equal("Portal Default", capitalised.DatabaseName);
 
             var error = Assert.Throws<Exception>(() => new ApplicationMultiTenantHelper("acme", " "));
             Assert.Equal("ApplicationName is not configured", error.Message);

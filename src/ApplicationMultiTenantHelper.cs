@@ -36,7 +36,7 @@ namespace LanvoLix.AdvancedUtils
         {
             // A blank tenant falls back to the default tenant, so a single-tenant install needs no
             // TenantName setting.
-            if (string.IsNullOrWhiteSpace(tenantName)) tenantName = "default";
+            if (string.IsNullOrWhiteSpace(tenantName)) tenantName = _DefaultTenantName;
             if (string.IsNullOrWhiteSpace(applicationName)) throw new Exception("ApplicationName is not configured");
 
             MyTenantName = tenantName;

@@ -58,8 +58,7 @@ namespace LanvoLix.AdvancedUtils
             {
                 // For application "Portal" and tenant "acme" the folder ends in "wwwroot\Portal
                 // acme"; the default tenant gives "wwwroot\Portal".
-                var path = Path.Combine(ProgramDataFolder, string.Format("LanvoLix\\Data\\Http\\wwwroot\\{0}{1}", ApplicationName, MyTenantName == _DefaultTenantName ? "" : " " + MyTenantName));
-                return path;
+                return Path.Combine(ProgramDataFolder, string.Format("LanvoLix\\Data\\Http\\wwwroot\\{0}{1}", ApplicationName, MyTenantName == _DefaultTenantName ? "" : " " + MyTenantName));
             }
         }
 
@@ -140,8 +139,7 @@ namespace LanvoLix.AdvancedUtils
         {
             get
             {
-                var path = System.IO.Path.Combine(TenantTCXProgramDataRoot, "Data\\Ivr\\Voicemail\\Extensions");
-                return path;
+                return System.IO.Path.Combine(TenantTCXProgramDataRoot, "Data\\Ivr\\Voicemail\\Extensions");
             }
         }
 
@@ -149,8 +147,7 @@ namespace LanvoLix.AdvancedUtils
         {
             get
             {
-                var path = System.IO.Path.Combine(TenantTCXProgramDataRoot, "Data\\Ivr\\Prompts");
-                return path;
+                return System.IO.Path.Combine(TenantTCXProgramDataRoot, "Data\\Ivr\\Prompts");
             }
         }
 
@@ -195,9 +192,7 @@ namespace LanvoLix.AdvancedUtils
                 {
                     var fenriTiaRelayServicesClient = new FenriTiaRelayServicesClient();
 
-                    var _tenantNumber = fenriTiaRelayServicesClient.GetTenantNumber();
-
-                    _TenantNumber = _tenantNumber;
+                    _TenantNumber = fenriTiaRelayServicesClient.GetTenantNumber();
                 }
                 return _TenantNumber.Value;
             }

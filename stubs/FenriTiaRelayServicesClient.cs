@@ -33,7 +33,7 @@ namespace FenriTia.RelayServices.Client
         public Parameter GetParameterByName(string name)
         {
             var value = Get("parameters/" + name);
-            return value == null ? null : new Parameter { Name = name, Value = value };
+            return value == null ? null : new Parameter { Value = value };
         }
 
         public string Get3CXVersion()

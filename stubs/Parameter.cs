@@ -6,8 +6,6 @@ namespace FenriTia.RelayServices.Data.TCXClones
     /// </summary>
     public class Parameter
     {
-        public string Name { get; set; }
-
         public string Value { get; set; }
     }
 }
